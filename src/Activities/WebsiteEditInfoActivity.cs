@@ -1,0 +1,54 @@
+using Android.App;
+using Android.Content.PM;
+using Android.Graphics.Drawables;
+using Android.OS;
+using Android.Webkit;
+
+namespace Fentevex.Activities
+{
+    [Activity(ScreenOrientation = ScreenOrientation.Portrait)]
+    public class WebsiteEditInfoActivity : Activity
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+
+            SetContentView(Resource.Layout.Webview_layout);
+            ActionBar.SetHomeButtonEnabled(true);
+
+            ActionBar.SetDisplayHomeAsUpEnabled(true);
+
+
+            ColorDrawable colorDrawable = new ColorDrawable(Android.Graphics.Color.ParseColor("#4E9133"));
+            ActionBar.SetBackgroundDrawable(colorDrawable);
+
+
+            // The title depends on MainActivity.CurrentProfile, so a profile must be set before
+            // this screen starts.
+            ActionBar.Title = MainActivity.CurrentProfile.Type + " Edit Info";
+            var webView = FindViewById<WebView>(Resource.Id.wvIncludedInWebView);
+            webView.Settings.JavaScriptEnabled = true;
+
+            string website_edit_info = root.mainpageEditinfoUrl;
+            // Every "IDD" in the edit-info path is replaced with the current studio's unique id,
+            // so the page opens that studio's listing.
+            string updateurlnam = website_edit_info.Replace("IDD", MainActivity.CurrentProfile.StudioUniqueId);
+            webView.LoadUrl(root.URl + updateurlnam);
+            webView.SetWebViewClient(new webviewClient(this));
+        }
+        public override bool OnOptionsItemSelected(Android.Views.IMenuItem item)
+        {
+            int itemid = item.ItemId;
+            // 16908332 is the platform id of the home/up arrow, so only the back arrow closes this
+            // screen; other items go to the base handler.
+            if (itemid == 16908332)
+            {
+                Finish();
+                return true;
+            }
+            return base.OnOptionsItemSelected(item);
+
+        }
+
+    }
+}
