@@ -15,6 +15,7 @@ using Android.Gms.Location.Places;
 using Android.Gms.Location;
 using Fentevex.Activities;
 using Fentevex.DB;
+using Fentevex.Models;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Json;
 using System.IO;
@@ -236,8 +237,7 @@ namespace Fentevex
                     var email = CrossMessaging.Current.EmailMessenger;
                     if (email.CanSendEmail)
                     {
-                        email.SendEmail("to." + EmailId, "", "");
-                        var message = new EmailMessageBuilder().To("to." + EmailId).Build();
+                        var message = new EmailMessageBuilder().To(EmailId).Build();
                         email.SendEmail(message);
                     }
                 }

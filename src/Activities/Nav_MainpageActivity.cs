@@ -46,7 +46,7 @@ namespace Fentevex.Activities
                     this.StartActivity(intent1);
                     break;
                 case 2:
-                    var intent2 = new Intent(this, typeof(WebsiteMainActivity));
+                    var intent2 = new Intent(this, typeof(WebsiteEditInfoActivity));
                     this.StartActivity(intent2);
                     break;
                 case 3:

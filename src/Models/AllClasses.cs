@@ -12,6 +12,15 @@ namespace Fentevex.Models
     {
 
     }
+
+    /// <summary>
+    /// HTTP methods of the API calls; the names are sent as the request method.
+    /// </summary>
+    enum Methods
+    {
+        Get,
+        Post
+    }
     /// <summary>
     /// Property names are sent as the JSON member names.
     /// </summary>

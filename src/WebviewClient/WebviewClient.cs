@@ -7,6 +7,7 @@ using Android.Widget;
 using Plugin.Messaging;
 using Fentevex.Activities;
 using Fentevex.DB;
+using Fentevex.Models;
 
 namespace Fentevex.WebviewClient
 {
@@ -89,7 +90,7 @@ namespace Fentevex.WebviewClient
                     string hash = hashIndex >= 0 ? url.Substring(hashIndex) : "";
                     if (hash == "#Dashboard")
                     {
-                        Intent intent = new Intent(this.mActivity, typeof(DashboardActivity));
+                        Intent intent = new Intent(this.mActivity, typeof(MainDashboardActivity));
                         mActivity.StartActivity(intent);
 
                     }
@@ -123,7 +124,7 @@ namespace Fentevex.WebviewClient
                     string hash = hashIndex >= 0 ? url.Substring(hashIndex) : "";
                     if (hash == "#Register")
                     {
-                        Intent intent = new Intent(this.mActivity, typeof(RegisterActivity));
+                        Intent intent = new Intent(this.mActivity, typeof(LoginActivity));
                         mActivity.StartActivity(intent);
 
                     }
