@@ -1,43 +1,16 @@
 using Android.App;
-using Android.OS;
-using Android.Support.V7.App;
-using Android.Views;
-using Android.Webkit;
 
 namespace Fentevex.Activities
 {
     /// <summary>
-    /// Studio services page for the current studio in a WebView.
+    /// Studio services page for the current studio (grid tile).
     /// </summary>
     [Activity(Theme = "@style/Theme.DesignDemo", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
-    public class ServicesActivity : AppCompatActivity
+    public class ServicesActivity : ProfileWebActivity
     {
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override string PageUrl
         {
-            base.OnCreate(savedInstanceState);
-            this.SetContentView(Resource.Layout.PPLayout);
-            var toobar = FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
-            SetSupportActionBar(toobar);
-            SupportActionBar.SetDisplayHomeAsUpEnabled(true);
-            SupportActionBar.SetDisplayShowTitleEnabled(false);
-            SupportActionBar.SetHomeButtonEnabled(true);
-            WebView webview = (WebView)this.FindViewById(Resource.Id.pp_web);
-            webview.Settings.DomStorageEnabled = true;
-            webview.Settings.JavaScriptEnabled = true;
-            webview.Settings.SetRenderPriority(WebSettings.RenderPriority.High);
-            var ProfileMenu = root.StudioServices.Replace("IDD", MainActivity.CurrentProfile.StudioUniqueId);
-            webview.LoadUrl(root.URl + ProfileMenu);
-            webview.SetWebViewClient(new webviewClient(this));
-        }
-        public override bool OnOptionsItemSelected(IMenuItem item)
-        {
-            var id = item.ItemId;
-            if (id == Android.Resource.Id.Home)
-            {
-                this.Finish();
-                return true;
-            }
-            return base.OnOptionsItemSelected(item);
+            get { return root.StudioServices; }
         }
     }
 }
