@@ -38,7 +38,7 @@ namespace Android.Webkit
 
     public class WebSettings
     {
-        public enum RenderPriority { Normal = 0, High = 1, Low = 2 }
+        public enum RenderPriority { High = 1 }
         public bool JavaScriptEnabled { get; set; }
         public bool DomStorageEnabled { get; set; }
         public bool LoadWithOverviewMode { get; set; }

@@ -33,7 +33,7 @@ namespace Android.Views
     }
 
     public enum Keycode { Back = 4 }
-    public enum KeyEventActions { Down = 0, Up = 1 }
+    public enum KeyEventActions { Down = 0 }
 
     public class KeyEvent
     {
