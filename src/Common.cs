@@ -115,10 +115,10 @@ namespace Fentevex
     }
     
     /// <summary>
-    /// Intercepts every navigation in the embedded pages. It swaps placeholder tokens in the URL
-    /// for the current profile's StudioUniqueId or Type, and handles action URLs natively. Matching
-    /// is a case-sensitive substring test on the whole URL, and only the first matching branch
-    /// runs.
+    /// Intercepts every navigation in the embedded pages. It swaps placeholder tokens in URLs on
+    /// the site's own host for the current profile's StudioUniqueId or Type, and handles action
+    /// URLs natively. Matching is a case-sensitive substring test on the whole URL, and only the
+    /// first matching branch runs.
     /// </summary>
     class webviewClient : WebViewClient
     {
@@ -157,18 +157,18 @@ namespace Fentevex
                 redirect = true;
             }
 
-            if (url.Contains("ConfigId"))
+            if (url.Contains("ConfigId") && IsSiteUrl(url))
             {
                 // Needs MobileApplication.CurrentProfile to be non-null; otherwise this throws
                 // NullReferenceException.
                 url = url.Replace("ConfigId", Fentevex.Activities.MobileApplication.CurrentProfile.StudioUniqueId);
             }
-            else if (url.Contains("LogoId"))
+            else if (url.Contains("LogoId") && IsSiteUrl(url))
             {
                 url = url.Replace("LogoId", Fentevex.Activities.MobileApplication.CurrentProfile.StudioUniqueId);
                 url = url.Replace("LogoType", Fentevex.Activities.MobileApplication.CurrentProfile.Type);
             }
-            else if (url.Contains("SliderId"))
+            else if (url.Contains("SliderId") && IsSiteUrl(url))
             {
                 url = url.Replace("SliderId", Fentevex.Activities.MobileApplication.CurrentProfile.StudioUniqueId);
                 url = url.Replace("SliderType", Fentevex.Activities.MobileApplication.CurrentProfile.Type);
@@ -197,7 +197,7 @@ namespace Fentevex
                 sharingIntent.SetType("text/plain");
                 StartActivityForResult.StartActivity(Intent.CreateChooser(sharingIntent, "Share via"));
             }
-            else if (url.Contains("EnquiresId"))
+            else if (url.Contains("EnquiresId") && IsSiteUrl(url))
             {
                 url = url.Replace("EId", Fentevex.Activities.MobileApplication.CurrentProfile.StudioUniqueId);
             }
@@ -208,20 +208,20 @@ namespace Fentevex
                 // URLs are excluded from loading.
                 StartActivityForResult.StartActivityForResult(builder.Build(StartActivityForResult), PLACE_PICKER_REQUEST);
             }
-            else if(url.Contains("MainLayoutid"))
+            else if(url.Contains("MainLayoutid") && IsSiteUrl(url))
             {
                 url = url.Replace("MLid", Fentevex.Activities.MobileApplication.CurrentProfile.StudioUniqueId);
             }
-            else if(url.Contains("GalleryLayout"))
+            else if(url.Contains("GalleryLayout") && IsSiteUrl(url))
             {
                 url = url.Replace("Gid", Fentevex.Activities.MobileApplication.CurrentProfile.StudioUniqueId);
                 url = url.Replace("Gtype", Fentevex.Activities.MobileApplication.CurrentProfile.Type);
             }
-            else if(url.Contains("ServiceLayout"))
+            else if(url.Contains("ServiceLayout") && IsSiteUrl(url))
             {
                 url = url.Replace("SLid", Fentevex.Activities.MobileApplication.CurrentProfile.StudioUniqueId);
             }
-            else if(url.Contains("PrivateGallery"))
+            else if(url.Contains("PrivateGallery") && IsSiteUrl(url))
             {
                 url = url.Replace("Pid", Fentevex.Activities.MobileApplication.CurrentProfile.StudioUniqueId);
                 url = url.Replace("Ptype", Fentevex.Activities.MobileApplication.CurrentProfile.Type);
@@ -261,10 +261,10 @@ namespace Fentevex
             }
             else if (url.Contains("MobileApplicationLogin") && IsSiteUrl(url))
             {
-                // Everything from "&Id=" to the end of the URL becomes the id: "?a=1&Id=AB12&b=2"
-                // gives "AB12&b=2". Without "&Id=", Substring(-1) throws.
+                // The id runs from "&Id=" to the next '&': "?a=1&Id=AB12&b=2" gives "AB12".
+                // Without "&Id=", Substring(-1) throws.
                 string id = url.Substring(url.IndexOf("&Id="));
-                id = id.Substring(4);
+                id = id.Substring(4).Split('&')[0];
                 
                 ProfileDB profileDB = new ProfileDB(StartActivityForResult);
                 profileDB.createProfile();

@@ -141,6 +141,13 @@ namespace Fentevex.Tests
                 Device.Web.GoBack();
                 Device.Run();
             }
+            // A link to another host keeps its token: the profile's id goes to the site alone.
+            var elsewhere = root.URl.Replace("127.0.0.1", "localhost") + "MobileApplication/ConfigLayout?UniqueId=ConfigId";
+            new webviewClient(Device.Top).ShouldOverrideUrlLoading(Device.Web, elsewhere);
+            Device.Run();
+            Assert.Equal(elsewhere, Device.Web.Url);
+            Device.Web.GoBack();
+            Device.Run();
             Device.Back();
             Assert.Equal("Do you want to Exit? Y/N", Device.Dialog.Message);
             Device.Press("No");
