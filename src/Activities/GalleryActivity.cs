@@ -121,7 +121,7 @@ namespace Fentevex.Activities
             btns7.Click += Btns7_Click;
             btnu7.Click += Btnu7_Click;
             // The spinner cannot be cancelled, so it stays on screen until progress.Dismiss() runs
-            // in the posted callback.
+            // once the fetch is done.
             progress = new ProgressDialog(this);
             progress.Indeterminate = true;
             progress.SetProgressStyle(Android.App.ProgressDialogStyle.Spinner);
@@ -131,36 +131,36 @@ namespace Fentevex.Activities
             progress.Show();
             ProgressStatus = 0;
             Handler h = new Handler();
-            // The fetch is delayed by one second so the dialog can appear before the UI thread
-            // blocks on the network calls below.
+            // The fetch starts after one second, on a pool thread; each slot is set, and the dialog
+            // dismissed, back on the UI thread.
             h.PostDelayed(() =>
             {
-                RunOnUiThread(() =>
+                Task.Run(() =>
                     {
                         // This refreshes the shared MainActivity.MainPageVal, so other screens see
-                        // the new values too. When Value is null the slots keep their layout
+                        // the new values too. When there is no Value the slots keep their layout
                         // defaults.
                         MainActivity.MainPageVal = GetMainPageProperties.MainPageresponse();
-                        if (MainActivity.MainPageVal.Value != null)
+                        if (MainActivity.MainPageVal?.Value != null)
                         {
                             // Each gallery path is relative and gets joined to root.URl. The seven
-                            // downloads run one after another on the UI thread.
+                            // downloads run one after another.
                             Bitmap Values = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery1);
-                            Iv1.SetImageBitmap(Values);
+                            RunOnUiThread(() => Iv1.SetImageBitmap(Values));
                             Bitmap Values2 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery2);
-                            Iv2.SetImageBitmap(Values2);
+                            RunOnUiThread(() => Iv2.SetImageBitmap(Values2));
                             Bitmap Values3 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery3);
-                            Iv3.SetImageBitmap(Values3);
+                            RunOnUiThread(() => Iv3.SetImageBitmap(Values3));
                             Bitmap Values4 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery4);
-                            Iv4.SetImageBitmap(Values4);
+                            RunOnUiThread(() => Iv4.SetImageBitmap(Values4));
                             Bitmap Values5 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery5);
-                            Iv5.SetImageBitmap(Values5);
+                            RunOnUiThread(() => Iv5.SetImageBitmap(Values5));
                             Bitmap Values6 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery6);
-                            Iv6.SetImageBitmap(Values6);
+                            RunOnUiThread(() => Iv6.SetImageBitmap(Values6));
                             Bitmap Values7 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery7);
-                            Iv7.SetImageBitmap(Values7);
+                            RunOnUiThread(() => Iv7.SetImageBitmap(Values7));
                         }
-                        progress.Dismiss();
+                        RunOnUiThread(() => progress.Dismiss());
                 });
             }, 1000);
 
@@ -266,9 +266,9 @@ namespace Fentevex.Activities
                     cursor.MoveToFirst();
                     int columnIndex = cursor.GetColumnIndex(filePathColumn[0]);
                     Path = cursor.GetString(columnIndex);
+                    cursor.Close();
                     Path = Path.Substring(Path.LastIndexOf("/") + 1);
                     ImageFileName = Path;
-                    cursor.Close();
 
                 }
             }
@@ -351,8 +351,8 @@ namespace Fentevex.Activities
         {
             try
             {
-                // Only the payload is built on the pool thread. Serialising, the POST and the
-                // toast all run back on the UI thread.
+                // The payload, serialising and the POST run on the pool thread; the toast and the
+                // dismiss run back on the UI thread, and so does a failure's message.
                 var t = Task.Run(() =>
                 {
 
@@ -366,18 +366,20 @@ namespace Fentevex.Activities
                         UType=MainActivity.CurrentProfile.Type
                     };
 
+                    string Payload = Model.JSON.JsonSerializer<PayloadClassForgallery>(slid);
+                    string downloadResponse = APIFuctions.makePostRequest(root.URl + root.APIGallery, Payload);
+                    GalleryResponse DeserializedData = Model.JSON.JsonDeserialize<GalleryResponse>(downloadResponse);
                     RunOnUiThread(() =>
                     {
-                        string Payload = Model.JSON.JsonSerializer<PayloadClassForgallery>(slid);
-                        string downloadResponse = APIFuctions.makePostRequest(root.URl + root.APIGallery, Payload);
-                        GalleryResponse DeserializedData = Model.JSON.JsonDeserialize<GalleryResponse>(downloadResponse);
-
-                        // The dialog is dismissed only after the response has been parsed. If the
-                        // request or parsing throws, it is not dismissed in this callback.
                         Toast.MakeText(this, DeserializedData.Message, ToastLength.Long).Show();
                         progress.Dismiss();
                     });
                 });
+                t.ContinueWith(failed => RunOnUiThread(() =>
+                {
+                    Toast.MakeText(this, failed.Exception.InnerException.Message, ToastLength.Long).Show();
+                    progress.Dismiss();
+                }), TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception Ec)
             {

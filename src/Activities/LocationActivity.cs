@@ -12,6 +12,8 @@ using Org.Json;
 using Fentevex.Models;
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 
 namespace Fentevex.Activities
 {
@@ -74,15 +76,15 @@ namespace Fentevex.Activities
             lon = Convert.ToDouble(place?.LatLng.Longitude);
 
             Geocoder gcd = new Geocoder(this);
-            // Reverse geocoding asks for a single result. An empty list makes ad[0] throw, and
-            // nothing here catches that.
+            // Reverse geocoding asks for a single result. With none, the three parts stay null and
+            // are sent as "-" below.
             IList<Android.Locations.Address> ad = gcd.GetFromLocation(place.LatLng.Latitude, place.LatLng.Longitude, 1);
-            string Country = ad[0].CountryName;
-            string Area = ad[0].AdminArea;
-            string City = ad[0].Locality;
+            string Country = ad.FirstOrDefault()?.CountryName;
+            string Area = ad.FirstOrDefault()?.AdminArea;
+            string City = ad.FirstOrDefault()?.Locality;
 
 
-            string addr1 = place?.AddressFormatted.ToString();
+            string addr1 = place?.AddressFormatted?.ToString();
 
             
 
@@ -107,19 +109,25 @@ namespace Fentevex.Activities
                 UniqueId=MainActivity.CurrentProfile.StudioUniqueId
             };
             string Updateinfo = Model.JSON.JsonSerializer<LocationUpdate>(LU);
-            // A synchronous POST on the UI thread, run from the activity-result callback.
-            string valresponse = APIFuctions.makePostRequest(root.URl + root.LocationUpdateAPI, Updateinfo);
-            Locationesponse Resp = Model.JSON.JsonDeserialize<Locationesponse>(valresponse);
-            // Both branches show the same text. The server's Message is appended whether or not
-            // the code is 200.
-            if(Resp.ResponseCode==200)
+            // The POST runs on a pool thread, and the text is set back on the UI thread.
+            Task.Run(() =>
             {
-                txtview.Text = "Country Name:" + Country + "\n City:" + City + "\n Address:" + addr1 + "\n " + Resp.Message;
-            }
-            else
-            {
-                txtview.Text = "Country Name:" + Country + "\n City:" + City + "\n Address:" + addr1 + "\n " + Resp.Message;
-            }
+                string valresponse = APIFuctions.makePostRequest(root.URl + root.LocationUpdateAPI, Updateinfo);
+                Locationesponse Resp = Model.JSON.JsonDeserialize<Locationesponse>(valresponse);
+                // Both branches show the same text. The server's Message, if any, is appended
+                // whether or not the code is 200.
+                RunOnUiThread(() =>
+                {
+                    if(Resp?.ResponseCode==200)
+                    {
+                        txtview.Text = "Country Name:" + Country + "\n City:" + City + "\n Address:" + addr1 + "\n " + Resp.Message;
+                    }
+                    else
+                    {
+                        txtview.Text = "Country Name:" + Country + "\n City:" + City + "\n Address:" + addr1 + "\n " + Resp?.Message;
+                    }
+                });
+            });
             
         }
         public override bool OnOptionsItemSelected(IMenuItem item)

@@ -15,6 +15,7 @@ using Fentevex.Models;
 using System;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace Fentevex.Activities
 {
@@ -69,21 +70,22 @@ namespace Fentevex.Activities
             progress.Show();
             ProgressStatus = 0;
             Handler h = new Handler();
-            // The one-second delay lets the spinner appear before the UI thread blocks on the
-            // fetch. This also refreshes the shared MainActivity.MainPageVal.
+            // After one second the fetch runs on a pool thread, and the logo is set and the spinner
+            // dismissed back on the UI thread. This also refreshes the shared
+            // MainActivity.MainPageVal.
             h.PostDelayed(() =>
             {
-                RunOnUiThread(() =>
+                Task.Run(() =>
                 {
                     MainActivity.MainPageVal = GetMainPageProperties.MainPageresponse();
-                    if (MainActivity.MainPageVal.Value != null)
+                    if (MainActivity.MainPageVal?.Value != null)
                     {
                         // The logo path is relative and gets joined to root.URl.
                         Bitmap Values = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.logo);
-                        _imageView.SetImageBitmap(Values);
+                        RunOnUiThread(() => _imageView.SetImageBitmap(Values));
                     }
 
-                    progress.Dismiss();                   
+                    RunOnUiThread(() => progress.Dismiss());
                 });
             }, 1000);
         }
@@ -131,16 +133,23 @@ namespace Fentevex.Activities
                         UniqueId = MainActivity.CurrentProfile.StudioUniqueId,
                         ImageName=ImageFileName
                     };
-                    RunOnUiThread(() =>
+                    // The POST runs on a pool thread; the toast and the dismiss run back on the UI
+                    // thread, and so does a failure's message.
+                    Task.Run(() =>
                     {
                         string Payload = Model.JSON.JsonSerializer<UploadLogo>(Logowrap);
                         string downloadResponse = APIFuctions.makePostRequest(root.URl + root.APILogo, Payload);
                         LogoResponse DeserializedData = Model.JSON.JsonDeserialize<LogoResponse>(downloadResponse);
-                            // The dialog is dismissed only after a successful parse. An exception
-                            // thrown inside this callback bypasses the outer catch.
+                        RunOnUiThread(() =>
+                        {
                             Toast.MakeText(this, DeserializedData.Message, ToastLength.Long).Show();
+                            progress.Dismiss();
+                        });
+                    }).ContinueWith(t => RunOnUiThread(() =>
+                    {
+                        Toast.MakeText(this, t.Exception.InnerException.Message, ToastLength.Long).Show();
                         progress.Dismiss();
-                    });
+                    }), TaskContinuationOptions.OnlyOnFaulted);
                 }, 2000);
             }
             catch (Exception Ec)
@@ -174,9 +183,9 @@ namespace Fentevex.Activities
 
                     int columnIndex = cursor.GetColumnIndex(filePathColumn[0]);
                     picturePath = cursor.GetString(columnIndex);
+                    cursor.Close();
                     picturePath = picturePath.Substring(picturePath.LastIndexOf("/") + 1);
                     ImageFileName = picturePath;
-                    cursor.Close();
 
                 }
             }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 
 using Android.App;
 using Android.Content;
@@ -150,18 +152,13 @@ namespace Fentevex.Activities
                     base.OnActivityResult(requestCode, resultCode, intent);
                     return;
                 }
-                // On cancel the callback is kept, so a later picker result still goes to the
-                // WebView.
-                if (resultCode == Result.Ok)
-                {
-                    Android.Net.Uri[] results = null;
-                    // A result with no data string sends null, which the WebView treats as no file
-                    // picked.
-                    if (intent != null && intent.DataString != null)
-                        results = new Android.Net.Uri[] { Android.Net.Uri.Parse(intent.DataString) };
-                    mUploadMessage.OnReceiveValue(results);
-                    mUploadMessage = null;
-                }
+                // A cancel, or a result with no data string, sends null, which the WebView treats
+                // as no file picked; either way the callback is answered and cleared.
+                Android.Net.Uri[] results = null;
+                if (resultCode == Result.Ok && intent != null && intent.DataString != null)
+                    results = new Android.Net.Uri[] { Android.Net.Uri.Parse(intent.DataString) };
+                mUploadMessage.OnReceiveValue(results);
+                mUploadMessage = null;
             }
         }
 
@@ -186,13 +183,13 @@ namespace Fentevex.Activities
 
             Geocoder geo = new Geocoder(this);
 
-            // Only one geocoder result is requested; the next lines index it at 0.
+            // Only one geocoder result is requested; with none, the three parts stay null.
             IList<Address> addressList = geo.GetFromLocation(place.LatLng.Latitude, place.LatLng.Longitude, 1);
 
-            string country = addressList[0].CountryName;
-            string admin = addressList[0].AdminArea;
-            string locality = addressList[0].Locality;
-            string add = place != null ? place.AddressFormatted.ToString() : null;
+            string country = addressList.FirstOrDefault()?.CountryName;
+            string admin = addressList.FirstOrDefault()?.AdminArea;
+            string locality = addressList.FirstOrDefault()?.Locality;
+            string add = place?.AddressFormatted?.ToString();
             // Empty address parts become "-" so the server always gets a value for each of these
             // fields.
             if (String.IsNullOrEmpty(country))
@@ -225,16 +222,17 @@ namespace Fentevex.Activities
             alertDialog.SetMessage("Do You Want to Save the address?  \n\n Address: " + add + "");
             alertDialog.SetButton("Save", (c, ev) =>
             {
-                // Runs after 1000 ms on the main looper, so the network call and the WebView
-                // reload both happen on the UI thread.
-                new Handler().PostDelayed(() =>
+                // After 1000 ms the network call runs on a pool thread; once it has answered, the
+                // WebView is reloaded on the UI thread.
+                new Handler().PostDelayed(() => Task.Run(() =>
                 {
                     var logjson = JSON.JsonSerializer(Lu);
                     var logresponsejson = APIFuctions.makePostRequest(root.URl + root.LocationUpdateAPI, logjson);
                     // The response is parsed but not used; the portal is reloaded whatever it
                     // holds.
                     var logdata = JSON.JsonDeserialize<Locationesponse>(logresponsejson);
-
+                }).ContinueWith(t => RunOnUiThread(() =>
+                {
                     // Builds the same chooser callback as OnCreate so uploads still work after the
                     // reload.
                     var wvcc = new SmarterWebChromeClient(uploadMsg =>
@@ -275,7 +273,7 @@ namespace Fentevex.Activities
                     webview.LoadUrl(root.URl + "MobileApplication/MainLayout?MainLayoutid=" + CurrentProfile.StudioUniqueId ?? "" + "");
 
                     webview.SetWebViewClient(new webviewClient(this));
-                }, 1000);
+                }), TaskContinuationOptions.OnlyOnRanToCompletion), 1000);
             });
             alertDialog.SetButton2("CANCEL", (c, ev) =>
             {

@@ -10,6 +10,7 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using System;
+using System.Threading.Tasks;
 using Android.Webkit;
 using Fentevex.Model;
 using Fentevex.Models;
@@ -113,10 +114,11 @@ namespace Fentevex.Activities
                     // then runs on the UI thread.
                     new Handler().PostDelayed(() =>
                     {
-                        // When read permission is granted, the method returns and no upload
-                        // happens; the spinner then stays up because nothing dismisses it.
-                        if (this.CheckSelfPermission(Android.Manifest.Permission.ReadExternalStorage) == Android.Content.PM.Permission.Granted)
+                        // Without read permission, the spinner is dismissed and no upload
+                        // happens.
+                        if (this.CheckSelfPermission(Android.Manifest.Permission.ReadExternalStorage) != Android.Content.PM.Permission.Granted)
                         {
+                            this.progress.Dismiss();
                             return;
                         }
 
@@ -132,10 +134,9 @@ namespace Fentevex.Activities
                         byte[] bmpInByte = ms.ToArray();
                         var base64StringLogo = Base64.EncodeToString(bmpInByte, Base64Flags.Default);
 
-                        // The last argument (1) is not used by UploadPrivateGalleryImages.
+                        // The last argument (1) is not used by UploadPrivateGalleryImages, which
+                        // reloads the page once the server has answered.
                         UploadPrivateGalleryImages(base64StringLogo, ImageFileName, 1);
-
-                        UploadGalleryUrl();
                     }, 2000);
                 }
             }
@@ -166,11 +167,11 @@ namespace Fentevex.Activities
                         cursor.MoveToFirst();
                         int columnindex = cursor.GetColumnIndex(filepath[0]);
                         Path = cursor.GetString(columnindex);
+                        cursor.Close();
                         // Keeps only the part after the last '/', e.g. "/sdcard/DCIM/a.jpg" gives
                         // "a.jpg".
                         Path = Path.Substring(Path.LastIndexOf("/") + 1);
                         ImageFileName = Path;
-                        cursor.Close();
 
                     }
                 }
@@ -186,8 +187,8 @@ namespace Fentevex.Activities
 
 
         /// <summary>
-        /// Posts one image to the gallery API and shows the server message; the spinner is
-        /// dismissed only if the request and parsing succeed.
+        /// Posts one image to the gallery API, shows the server message and reloads the page; a
+        /// failure dismisses the spinner and shows its message.
         /// </summary>
         public void UploadPrivateGalleryImages(string Base64Image, string FileName, int Posi)
         {
@@ -202,21 +203,31 @@ namespace Fentevex.Activities
 
                 };
 
-                // Runs on the UI thread; exceptions in this lambda are not caught by the
-                // surrounding try.
-                this.RunOnUiThread(() =>
+                // The POST runs on a pool thread; the toast, the dismiss and the reload run back
+                // on the UI thread.
+                Task.Run(() =>
                 {
                     var jsonobj = JSON.JsonSerializer(slid);
                     var response = APIFuctions.makePostRequest(root.URl + root.APIPrivateGalleryUpdate, jsonobj);
 
                     var obj = JSON.JsonDeserialize<GalleryResponse>(response);
-                    Toast.MakeText(this, obj.Message, ToastLength.Long).Show();
+                    this.RunOnUiThread(() =>
+                    {
+                        Toast.MakeText(this, obj.Message, ToastLength.Long).Show();
 
+                        this.progress.Dismiss();
+                        UploadGalleryUrl();
+                    });
+                }).ContinueWith(t => this.RunOnUiThread(() =>
+                {
+                    Toast.MakeText(this, t.Exception.InnerException.Message, ToastLength.Long).Show();
                     this.progress.Dismiss();
-                });
+                }), TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception e)
             {
+                Toast.MakeText(this, e.Message, ToastLength.Long).Show();
+                this.progress.Dismiss();
             }
         }
         /// <summary>

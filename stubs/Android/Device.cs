@@ -3,6 +3,7 @@
 // result, and read the back stack, toasts, dialogs and the intents started outside the app.
 using System;
 using System.Collections.Generic;
+using DiagnosticListener = System.Diagnostics.DiagnosticListener;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -38,7 +39,28 @@ namespace StandIn
         static readonly List<(Activity From, int Code)> forResult = new();
         static long now, seq;
         static Thread ui;
+        /// <summary>True while app code runs on the UI thread, where Android refuses network access.</summary>
+        static bool onUi;
+        /// <summary>Pool threads at work on an idle device, such as the test runner's own.</summary>
+        static int idle;
         static string folder;
+
+        /// <summary>
+        /// As on Android, a request that app code starts on the UI thread throws
+        /// NetworkOnMainThreadException; the WebView loads its pages on a thread of its own.
+        /// </summary>
+        static Device()
+        {
+            DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
+                    {
+                        if (e.Key == "System.Net.Http.HttpRequestOut.Start" && onUi && Thread.CurrentThread == ui)
+                            throw new Android.OS.NetworkOnMainThreadException();
+                    }));
+            }));
+        }
 
         public static string AndroidId { get; private set; }
         public static Activity Top => Stack.LastOrDefault();
@@ -58,6 +80,8 @@ namespace StandIn
             folder = Path.Combine(Path.GetTempPath(), "standin-device-" + Guid.NewGuid().ToString("N"));
             AndroidId = Guid.NewGuid().ToString("N").Substring(0, 16);
             ui = Thread.CurrentThread;
+            idle = int.MaxValue;
+            Working();
         }
 
         internal static string Folder(string name) => Directory.CreateDirectory(Path.Combine(folder, name)).FullName;
@@ -108,7 +132,7 @@ namespace StandIn
 
         /// <summary>
         /// Runs the UI queue until it is empty: delayed posts in due order with no real waiting, and a
-        /// bounded wait for posts that other threads still send.
+        /// bounded wait for posts that other threads, such as the app's tasks, may still send.
         /// </summary>
         public static void Run()
         {
@@ -120,14 +144,38 @@ namespace StandIn
                 lock (queue)
                 {
                     while (queue.Count == 0)
-                        if (!Monitor.Wait(queue, 50) && (ThreadPool.PendingWorkItemCount == 0 || DateTime.UtcNow > deadline))
+                        if (!Monitor.Wait(queue, 50) && ((ThreadPool.PendingWorkItemCount == 0 && !Working()) || DateTime.UtcNow > deadline))
                             return;
                     next = queue.MinBy(i => (i.Due, i.Seq));
                     queue.Remove(next);
                 }
                 now = Math.Max(now, next.Due);
-                next.Run();
+                OnUi(next.Run);
             }
+        }
+
+        /// <summary>Whether more pool threads are at work than on the idle device.</summary>
+        static bool Working()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            idle = Math.Min(idle, max - available);
+            return max - available > idle;
+        }
+
+        static void OnUi(Action app)
+        {
+            onUi = true;
+            try { app(); }
+            finally { onUi = false; }
+        }
+
+        /// <summary>A user's action: the app's handler runs on the UI thread, then the UI queue runs.</summary>
+        static void User(Action app)
+        {
+            ui = Thread.CurrentThread;
+            OnUi(app);
+            Run();
         }
 
         /// <summary>Taps the link of the top WebView whose text or href is the one given.</summary>
@@ -136,9 +184,7 @@ namespace StandIn
             var anchor = Regex.Matches(Html, "<a [^>]*href=\"([^\"]*)\"[^>]*>(.*?)</a>")
                 .FirstOrDefault(m => m.Groups[2].Value == link || WebUtility.HtmlDecode(m.Groups[1].Value) == link)
                 ?? throw new InvalidOperationException("No link " + link + " on " + Web.Url);
-            ui = Thread.CurrentThread;
-            Web.Tap(WebUtility.HtmlDecode(anchor.Groups[1].Value));
-            Run();
+            User(() => Web.Tap(WebUtility.HtmlDecode(anchor.Groups[1].Value)));
         }
 
         /// <summary>Fills the named fields of a GET form of the top WebView and submits it.</summary>
@@ -147,9 +193,7 @@ namespace StandIn
             var match = Regex.Match(Html, "<form [^>]*id=\"" + form + "\"[^>]*action=\"([^\"]*)\"(.*?)</form>", RegexOptions.Singleline);
             if (!match.Success || fields.Any(f => !match.Groups[2].Value.Contains("name=\"" + f.Name + "\"")))
                 throw new InvalidOperationException("No form " + form + " with those fields on " + Web.Url);
-            ui = Thread.CurrentThread;
-            Web.Tap(match.Groups[1].Value + "?" + string.Join("&", fields.Select(f => f.Name + "=" + Uri.EscapeDataString(f.Value))));
-            Run();
+            User(() => Web.Tap(match.Groups[1].Value + "?" + string.Join("&", fields.Select(f => f.Name + "=" + Uri.EscapeDataString(f.Value)))));
         }
 
         /// <summary>Taps the page's file input; Chosen is what its callback was given.</summary>
@@ -157,60 +201,49 @@ namespace StandIn
         {
             if (!Html.Contains("type=\"file\""))
                 throw new InvalidOperationException("No file input on " + Web.Url);
-            ui = Thread.CurrentThread;
-            Web.ChooseFile();
-            Run();
+            User(Web.ChooseFile);
         }
 
         public static FileCallback Chosen => Web.Callback;
 
         public static void Click(int viewId)
         {
-            ui = Thread.CurrentThread;
-            ((Button)Top.FindViewById(viewId)).PerformClick();
-            Run();
+            User(() => ((Button)Top.FindViewById(viewId)).PerformClick());
         }
 
         public static void TapItem(int gridViewId, int position)
         {
-            ui = Thread.CurrentThread;
             var grid = (GridView)Top.FindViewById(gridViewId);
-            grid.PerformItemClick(grid.Adapter.GetView(position, null, grid), position, grid.Adapter.GetItemId(position));
-            Run();
+            User(() => grid.PerformItemClick(grid.Adapter.GetView(position, null, grid), position, grid.Adapter.GetItemId(position)));
         }
 
         /// <summary>Presses the button of the showing dialog that has this text.</summary>
         public static void Press(string button)
         {
-            ui = Thread.CurrentThread;
-            Dialog.GetButton(Dialog.Buttons.First(b => b.Value.Text == button).Key).PerformClick();
-            Run();
+            User(() => Dialog.GetButton(Dialog.Buttons.First(b => b.Value.Text == button).Key).PerformClick());
         }
 
         public static void Back()
         {
-            ui = Thread.CurrentThread;
             var top = Top;
-            if (!top.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back)))
-                top.OnBackPressed();
-            Run();
+            User(() =>
+            {
+                if (!top.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back)))
+                    top.OnBackPressed();
+            });
         }
 
         public static void Up()
         {
-            ui = Thread.CurrentThread;
-            Top.OnOptionsItemSelected(new MenuItem(Android.Resource.Id.Home));
-            Run();
+            User(() => Top.OnOptionsItemSelected(new MenuItem(Android.Resource.Id.Home)));
         }
 
         /// <summary>The user's answer to the last intent started for a result.</summary>
         public static void Answer(Result result, Intent data = null)
         {
-            ui = Thread.CurrentThread;
             var asked = forResult[^1];
             forResult.RemoveAt(forResult.Count - 1);
-            asked.From.Deliver(asked.Code, result, data);
-            Run();
+            User(() => asked.From.Deliver(asked.Code, result, data));
         }
 
         public static void Pick(Android.Net.Uri picked) => Answer(Result.Ok, new Intent { Data = picked });
@@ -251,6 +284,15 @@ namespace StandIn
             return text.ToString();
         }
 
+        class Observer<T> : IObserver<T>
+        {
+            readonly Action<T> next;
+            public Observer(Action<T> next) { this.next = next; }
+            public void OnNext(T value) => next(value);
+            public void OnError(Exception error) { }
+            public void OnCompleted() { }
+        }
+
         class MenuItem : IMenuItem
         {
             public MenuItem(int itemId) { ItemId = itemId; }
@@ -262,7 +304,8 @@ namespace StandIn
             public Place(string name, string address, LatLng latLng)
             {
                 NameFormatted = new Java.Lang.String(name);
-                AddressFormatted = new Java.Lang.String(address);
+                // A dropped pin has no address.
+                AddressFormatted = address == null ? null : new Java.Lang.String(address);
                 LatLng = latLng;
             }
             public Java.Lang.ICharSequence NameFormatted { get; }

@@ -1,6 +1,7 @@
 // Stands in for the smaller areas of Mono.Android that src/ calls: Android.OS (Bundle, Handler,
-// IParcelable), Android.Runtime, Android.Util.Base64, Android.Provider, Android.Database,
-// Android.Net.Uri, Android.Media and Android.Locations (a geocoder over the device's addresses).
+// IParcelable, NetworkOnMainThreadException), Android.Runtime, Android.Util.Base64, Android.Provider,
+// Android.Database, Android.Net.Uri, Android.Media and Android.Locations (a geocoder over the
+// device's addresses).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +13,9 @@ namespace Android.OS
     public class Bundle { }
 
     public interface IParcelable { }
+
+    /// <summary>Thrown when app code on the UI thread opens a network connection.</summary>
+    public class NetworkOnMainThreadException : Exception { }
 
     /// <summary>Posts run on the device's UI queue, a delayed one when its time has come.</summary>
     public class Handler

@@ -1,11 +1,13 @@
-// Stands in for Mono.Android's Android.Webkit: a WebView that loads pages over HTTP on the device's
-// UI queue (Device.cs), with its clients' callbacks, history, links and file inputs.
+// Stands in for Mono.Android's Android.Webkit: a WebView that loads pages over HTTP, on a thread of its
+// own, from the device's UI queue (Device.cs), with its clients' callbacks, history, links and file
+// inputs.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
@@ -97,7 +99,7 @@ namespace Android.Webkit
                 HttpResponseMessage response;
                 try
                 {
-                    response = http.Send(new HttpRequestMessage(HttpMethod.Get, url));
+                    response = Task.Factory.StartNew(() => http.Send(new HttpRequestMessage(HttpMethod.Get, url)), TaskCreationOptions.LongRunning).GetAwaiter().GetResult();
                 }
                 catch (Exception e) when (e is HttpRequestException || e is InvalidOperationException)
                 {

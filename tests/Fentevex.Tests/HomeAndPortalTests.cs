@@ -204,9 +204,14 @@ namespace Fentevex.Tests
         public void PickedLocationIsSavedOnlyWhenTheUserSaysSo()
         {
             var studio = SignedIn();
+            Device.Start<MobileApplication>();
+            Device.Tap("Location");
+            Device.PickPlace("Dropped pin", null, 12.97, 77.59);
+            Assert.Contains("Address: ", Device.Dialog.Message);
+            Device.Press("CANCEL");
+
             Device.AddAddress(12.97, 77.59, "India", "Karnataka", "Bengaluru");
             Device.AddAddress(19.07, 72.87, "India", "Maharashtra", "Mumbai");
-            Device.Start<MobileApplication>();
             Device.Tap("Location");
             Device.PickPlace("Lens Studio", "1 MG Road", 12.98, 77.6);
             Assert.Contains("Do You Want to Save the address?", Device.Dialog.Message);
@@ -230,7 +235,8 @@ namespace Fentevex.Tests
             var chooser = Device.Outside.Single();
             Assert.Equal("image/*", ((Intent)chooser.GetParcelableExtra(Intent.ExtraIntent)).Type);
             Device.Answer(Result.Canceled);
-            Assert.False(Device.Chosen.Received);
+            Assert.True(Device.Chosen.Received);
+            Assert.Null(Device.Chosen.Value);
             Device.ChooseFile();
             var picked = Device.AddImage("photo.png", Png(2, 2));
             Device.Pick(picked);

@@ -107,6 +107,8 @@ namespace Fentevex.Tests
         public void PrivateGalleryUploadStoresThePickAndReloadsThePage()
         {
             var studio = SignedIn();
+            // Granted at install, as the manifest asks for it and targets API 21.
+            Device.Grant(Android.Manifest.Permission.ReadExternalStorage);
             OnMainPage();
             Device.TapItem(Resource.Id.gridView1, 4);
             Assert.Equal(root.URl + "androidmobile/MobilePrivateGallery?UniqueId=" + studio.Id, Device.Web.Url);
@@ -124,9 +126,14 @@ namespace Fentevex.Tests
         public void LocationScreenPostsThePickedPlace()
         {
             var studio = SignedIn();
-            Device.AddAddress(12.97, 77.59, "India", "", "Bengaluru");
             Device.Start<MobileApplication>();
             Device.Start<LocationActivity>();
+            Device.Click(Resource.Id.btnlocation);
+            Device.PickPlace("Dropped pin", null, 12.97, 77.59);
+            Assert.Equal(("-", "-", "-", null), (studio.Country, studio.State, studio.City, studio.Area));
+            Assert.StartsWith("Country Name:-\n City:-\n Address:\n Location of", View<TextView>(Resource.Id.txtLocation).Text);
+
+            Device.AddAddress(12.97, 77.59, "India", "", "Bengaluru");
             Device.Click(Resource.Id.btnlocation);
             Device.PickPlace("Lens Studio", "1 MG Road", 12.97, 77.59);
             Assert.Equal(("India", "-", "Bengaluru", "1 MG Road", 77.59), (studio.Country, studio.State, studio.City, studio.Area, studio.Longitude));
