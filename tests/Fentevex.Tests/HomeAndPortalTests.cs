@@ -146,8 +146,6 @@ namespace Fentevex.Tests
             new webviewClient(Device.Top).ShouldOverrideUrlLoading(Device.Web, elsewhere);
             Device.Run();
             Assert.Equal(elsewhere, Device.Web.Url);
-            Device.Web.GoBack();
-            Device.Run();
             Device.Back();
             Assert.Equal("Do you want to Exit? Y/N", Device.Dialog.Message);
             Device.Press("No");
