@@ -29,19 +29,17 @@ namespace Fentevex.Activities
             var webView = FindViewById<WebView>(Resource.Id.wvIncludedInWebView);
             webView.Settings.JavaScriptEnabled = true;
 
-            string website_edit_info = root.mainpageEditinfoUrl;
             // Every "IDD" in the edit-info path is replaced with the current studio's unique id,
             // so the page opens that studio's listing.
-            string updateurlnam = website_edit_info.Replace("IDD", MainActivity.CurrentProfile.StudioUniqueId);
-            webView.LoadUrl(root.URl + updateurlnam);
+            string editInfoPath = root.mainpageEditinfoUrl.Replace("IDD", MainActivity.CurrentProfile.StudioUniqueId);
+            webView.LoadUrl(root.URl + editInfoPath);
             webView.SetWebViewClient(new webviewClient(this));
         }
         public override bool OnOptionsItemSelected(Android.Views.IMenuItem item)
         {
             int itemid = item.ItemId;
-            // 16908332 is the platform id of the home/up arrow, so only the back arrow closes this
-            // screen; other items go to the base handler.
-            if (itemid == 16908332)
+            // Only the home/up arrow closes this screen; other items go to the base handler.
+            if (itemid == Android.Resource.Id.Home)
             {
                 Finish();
                 return true;
