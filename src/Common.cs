@@ -126,7 +126,7 @@ namespace Fentevex
         /// <summary>
         /// The hosting activity, used as the Context and to launch every intent.
         /// </summary>
-        public Activity StartActivityForResult;
+        public Activity mActivity;
         private bool redirect;
         /// <summary>
         /// Request code sent with the place picker intent; the picked place comes back to the
@@ -177,13 +177,13 @@ namespace Fentevex
             {
                 // Deletes the stored default profile and clears MainActivity.CurrentProfile before
                 // returning to MobileApplication. The Logout URL itself is never loaded.
-                ProfileDB pdb = new ProfileDB(StartActivityForResult.ApplicationContext);
+                ProfileDB pdb = new ProfileDB(mActivity.ApplicationContext);
                 Profile pro = pdb.getDefault();
                 pdb.delete(pro);
                 MainActivity.CurrentProfile = null;
-                Intent logIntent = new Intent(StartActivityForResult, typeof(Activities.MobileApplication));
-                Toast.MakeText(StartActivityForResult, "You are logged out!", ToastLength.Short).Show();
-                StartActivityForResult.StartActivity(logIntent);
+                Intent logIntent = new Intent(mActivity, typeof(Activities.MobileApplication));
+                Toast.MakeText(mActivity, "You are logged out!", ToastLength.Short).Show();
+                mActivity.StartActivity(logIntent);
             }
             else if (url.Contains("Share"))
             {
@@ -195,7 +195,7 @@ namespace Fentevex
                 string s = root.URl + root.ShareLink.Replace("IDD", ss);
                 sharingIntent.PutExtra(Intent.ExtraText, s);
                 sharingIntent.SetType("text/plain");
-                StartActivityForResult.StartActivity(Intent.CreateChooser(sharingIntent, "Share via"));
+                mActivity.StartActivity(Intent.CreateChooser(sharingIntent, "Share via"));
             }
             else if (url.Contains("EnquiresId") && IsSiteUrl(url))
             {
@@ -206,7 +206,7 @@ namespace Fentevex
                 PlacePicker.IntentBuilder builder = new PlacePicker.IntentBuilder();
                 // Opens the place picker. The WebView stays on the current page, because Location
                 // URLs are excluded from loading.
-                StartActivityForResult.StartActivityForResult(builder.Build(StartActivityForResult), PLACE_PICKER_REQUEST);
+                mActivity.StartActivityForResult(builder.Build(mActivity), PLACE_PICKER_REQUEST);
             }
             else if(url.Contains("MainLayoutid") && IsSiteUrl(url))
             {
@@ -266,7 +266,7 @@ namespace Fentevex
                 string id = url.Substring(url.IndexOf("&Id="));
                 id = id.Substring(4).Split('&')[0];
                 
-                ProfileDB profileDB = new ProfileDB(StartActivityForResult);
+                ProfileDB profileDB = new ProfileDB(mActivity);
                 profileDB.createProfile();
                 Profile p = new Profile() { StudioUniqueId = id };
                 profileDB.store(p);
@@ -275,18 +275,18 @@ namespace Fentevex
                 // saved.
                 Fentevex.Activities.MobileApplication.CurrentProfile = profileDB.getDefault();
                 
-                   Intent loginIntent = new Intent(StartActivityForResult, typeof(Activities.MobileApplication));
-                    StartActivityForResult.StartActivity(loginIntent);
+                   Intent loginIntent = new Intent(mActivity, typeof(Activities.MobileApplication));
+                    mActivity.StartActivity(loginIntent);
             }
             else if(url.Contains("MobileVisitorsApp"))
             {
-                Intent mvcintent = new Intent(StartActivityForResult, typeof(Activities.MobileVisitors));
-                StartActivityForResult.StartActivity(mvcintent);
+                Intent mvcintent = new Intent(mActivity, typeof(Activities.MobileVisitors));
+                mActivity.StartActivity(mvcintent);
             }
             else if(url.Contains("SkipsFormpage"))
             {
-                Intent mvcintent = new Intent(StartActivityForResult, typeof(Activities.MobileVisitors));
-                StartActivityForResult.StartActivity(mvcintent);
+                Intent mvcintent = new Intent(mActivity, typeof(Activities.MobileVisitors));
+                mActivity.StartActivity(mvcintent);
             }
 
             // Action URLs are handled natively and never loaded; every other URL, rewritten or
@@ -317,12 +317,12 @@ namespace Fentevex
         private void GetPlaceFromPicker(Intent data)
         {
             string placeId = "";        
-            IPlace place = PlacePicker.GetPlace(StartActivityForResult, data);
+            IPlace place = PlacePicker.GetPlace(mActivity, data);
             placeId = place?.NameFormatted?.ToString();
 
             lat = Convert.ToDouble(place?.LatLng.Latitude);
             lon = Convert.ToDouble(place?.LatLng.Longitude);
-            Geocoder geo = new Geocoder(StartActivityForResult);
+            Geocoder geo = new Geocoder(mActivity);
             IList<Android.Locations.Address> collect = geo.GetFromLocation(place.LatLng.Latitude, place.LatLng.Longitude, 1);
             string CountryName = collect[0].CountryName;
             string State = collect[0].AdminArea;
@@ -349,7 +349,7 @@ namespace Fentevex
 
         public webviewClient(Activity mActivity )
         {
-            StartActivityForResult = mActivity;
+            this.mActivity = mActivity;
         }
         public override void OnPageStarted(WebView view, string url, Bitmap favicon)
         {
@@ -380,7 +380,7 @@ namespace Fentevex
                 }
                 LoginActivity.start = 0;
             }
-            StartActivityForResult.RunOnUiThread(() => { });
+            mActivity.RunOnUiThread(() => { });
 
             // A finish that follows a redirect only clears the flag; the redirected page's own
             // finish sets loadingFinished.
@@ -418,7 +418,7 @@ namespace Fentevex
             i.SetType("image/*");
             int FILECHOOSER_RESULTCODE = 0;
             // The chosen image returns to the hosting activity under request code 0.
-            StartActivityForResult.StartActivityForResult(Intent.CreateChooser(i, "File Chooser"), FILECHOOSER_RESULTCODE);
+            mActivity.StartActivityForResult(Intent.CreateChooser(i, "File Chooser"), FILECHOOSER_RESULTCODE);
         }
     }
 }
