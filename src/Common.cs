@@ -316,10 +316,7 @@ namespace Fentevex
         /// </summary>
         private void GetPlaceFromPicker(Intent data)
         {
-            string placeId = "";        
             IPlace place = PlacePicker.GetPlace(mActivity, data);
-            placeId = place?.NameFormatted?.ToString();
-
             lat = Convert.ToDouble(place?.LatLng.Latitude);
             lon = Convert.ToDouble(place?.LatLng.Longitude);
             Geocoder geo = new Geocoder(mActivity);

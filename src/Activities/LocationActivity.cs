@@ -66,12 +66,10 @@ namespace Fentevex.Activities
 
         private void GetPlaceFromPicker(Intent data)
         {
-            string addr = "";
             // The null-conditional reads below do not protect later lines. place.LatLng is
             // dereferenced directly for the geocoder.
             var place = Android.Gms.Location.Places.UI.PlacePicker.GetPlace(this, data);
 
-            addr = place?.NameFormatted?.ToString();
             lat = Convert.ToDouble(place?.LatLng.Latitude);
             lon = Convert.ToDouble(place?.LatLng.Longitude);
 
@@ -80,19 +78,19 @@ namespace Fentevex.Activities
             // are sent as "-" below.
             IList<Android.Locations.Address> ad = gcd.GetFromLocation(place.LatLng.Latitude, place.LatLng.Longitude, 1);
             string Country = ad.FirstOrDefault()?.CountryName;
-            string Area = ad.FirstOrDefault()?.AdminArea;
+            string State = ad.FirstOrDefault()?.AdminArea;
             string City = ad.FirstOrDefault()?.Locality;
 
 
-            string addr1 = place?.AddressFormatted?.ToString();
+            string FormattedAddress = place?.AddressFormatted?.ToString();
 
             
 
             // Missing geocoder fields are sent as "-" rather than null or empty.
             if (string.IsNullOrEmpty(Country))
                 Country = "-";
-            if (string.IsNullOrEmpty(Area))
-                Area = "-";
+            if (string.IsNullOrEmpty(State))
+                State = "-";
             if (string.IsNullOrEmpty(City))
                 City = "-";
 
@@ -100,12 +98,12 @@ namespace Fentevex.Activities
             // State carries the geocoder's admin area.
             LocationUpdate LU = new LocationUpdate
             {
-                Area = addr1,
+                Area = FormattedAddress,
                 City = City,
                 Country = Country,
                 latitude = lat,
                 longitude = lon,
-                State = Area,
+                State = State,
                 UniqueId=MainActivity.CurrentProfile.StudioUniqueId
             };
             string Updateinfo = Model.JSON.JsonSerializer<LocationUpdate>(LU);
@@ -120,11 +118,11 @@ namespace Fentevex.Activities
                 {
                     if(Resp?.ResponseCode==200)
                     {
-                        txtview.Text = "Country Name:" + Country + "\n City:" + City + "\n Address:" + addr1 + "\n " + Resp.Message;
+                        txtview.Text = "Country Name:" + Country + "\n City:" + City + "\n Address:" + FormattedAddress + "\n " + Resp.Message;
                     }
                     else
                     {
-                        txtview.Text = "Country Name:" + Country + "\n City:" + City + "\n Address:" + addr1 + "\n " + Resp?.Message;
+                        txtview.Text = "Country Name:" + Country + "\n City:" + City + "\n Address:" + FormattedAddress + "\n " + Resp?.Message;
                     }
                 });
             });

@@ -173,10 +173,7 @@ namespace Fentevex.Activities
         /// </summary>
         private void GetPlaceFromPicker(Intent data)
         {
-            string sad = "";
             var place = Android.Gms.Location.Places.UI.PlacePicker.GetPlace(this, data);
-
-            sad = place?.NameFormatted?.ToString();
 
             lat = Convert.ToDouble(place?.LatLng.Latitude);
             lon = Convert.ToDouble(place?.LatLng.Longitude);
@@ -189,7 +186,7 @@ namespace Fentevex.Activities
             string country = addressList.FirstOrDefault()?.CountryName;
             string admin = addressList.FirstOrDefault()?.AdminArea;
             string locality = addressList.FirstOrDefault()?.Locality;
-            string add = place?.AddressFormatted?.ToString();
+            string address = place?.AddressFormatted?.ToString();
             // Empty address parts become "-" so the server always gets a value for each of these
             // fields.
             if (String.IsNullOrEmpty(country))
@@ -207,7 +204,7 @@ namespace Fentevex.Activities
             var Lu = new LocationUpdate()
             {
 
-                Area = add,
+                Area = address,
                 City = locality,
                 Country = country,
                 latitude = lat,
@@ -219,18 +216,18 @@ namespace Fentevex.Activities
             AlertDialog.Builder alert = new AlertDialog.Builder(this);
             var alertDialog = alert.Create();
             alertDialog.SetTitle("Location");
-            alertDialog.SetMessage("Do You Want to Save the address?  \n\n Address: " + add + "");
+            alertDialog.SetMessage("Do You Want to Save the address?  \n\n Address: " + address + "");
             alertDialog.SetButton("Save", (c, ev) =>
             {
                 // After 1000 ms the network call runs on a pool thread; once it has answered, the
                 // WebView is reloaded on the UI thread.
                 new Handler().PostDelayed(() => Task.Run(() =>
                 {
-                    var logjson = JSON.JsonSerializer(Lu);
-                    var logresponsejson = APIFuctions.makePostRequest(root.URl + root.LocationUpdateAPI, logjson);
+                    var locationJson = JSON.JsonSerializer(Lu);
+                    var responseJson = APIFuctions.makePostRequest(root.URl + root.LocationUpdateAPI, locationJson);
                     // The response is parsed but not used; the portal is reloaded whatever it
                     // holds.
-                    var logdata = JSON.JsonDeserialize<Locationesponse>(logresponsejson);
+                    var response = JSON.JsonDeserialize<Locationesponse>(responseJson);
                 }).ContinueWith(t => RunOnUiThread(() =>
                 {
                     // Builds the same chooser callback as OnCreate so uploads still work after the
