@@ -145,20 +145,20 @@ namespace Fentevex.Activities
                         {
                             // Each gallery path is relative and gets joined to root.URl. The seven
                             // downloads run one after another.
-                            Bitmap Values = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery1);
-                            RunOnUiThread(() => Iv1.SetImageBitmap(Values));
-                            Bitmap Values2 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery2);
-                            RunOnUiThread(() => Iv2.SetImageBitmap(Values2));
-                            Bitmap Values3 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery3);
-                            RunOnUiThread(() => Iv3.SetImageBitmap(Values3));
-                            Bitmap Values4 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery4);
-                            RunOnUiThread(() => Iv4.SetImageBitmap(Values4));
-                            Bitmap Values5 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery5);
-                            RunOnUiThread(() => Iv5.SetImageBitmap(Values5));
-                            Bitmap Values6 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery6);
-                            RunOnUiThread(() => Iv6.SetImageBitmap(Values6));
-                            Bitmap Values7 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery7);
-                            RunOnUiThread(() => Iv7.SetImageBitmap(Values7));
+                            Bitmap Gallery1 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery1);
+                            RunOnUiThread(() => Iv1.SetImageBitmap(Gallery1));
+                            Bitmap Gallery2 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery2);
+                            RunOnUiThread(() => Iv2.SetImageBitmap(Gallery2));
+                            Bitmap Gallery3 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery3);
+                            RunOnUiThread(() => Iv3.SetImageBitmap(Gallery3));
+                            Bitmap Gallery4 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery4);
+                            RunOnUiThread(() => Iv4.SetImageBitmap(Gallery4));
+                            Bitmap Gallery5 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery5);
+                            RunOnUiThread(() => Iv5.SetImageBitmap(Gallery5));
+                            Bitmap Gallery6 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery6);
+                            RunOnUiThread(() => Iv6.SetImageBitmap(Gallery6));
+                            Bitmap Gallery7 = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.gallery7);
+                            RunOnUiThread(() => Iv7.SetImageBitmap(Gallery7));
                         }
                         RunOnUiThread(() => progress.Dismiss());
                 });
@@ -357,7 +357,7 @@ namespace Fentevex.Activities
                 {
 
 
-                    PayloadClassForgallery slid = new PayloadClassForgallery
+                    PayloadClassForgallery galleryImage = new PayloadClassForgallery
                     {
                         Base64String = Base64Image,
                         SilderPos = Posi,
@@ -366,9 +366,9 @@ namespace Fentevex.Activities
                         UType=MainActivity.CurrentProfile.Type
                     };
 
-                    string Payload = Model.JSON.JsonSerializer<PayloadClassForgallery>(slid);
-                    string downloadResponse = APIFuctions.makePostRequest(root.URl + root.APIGallery, Payload);
-                    GalleryResponse DeserializedData = Model.JSON.JsonDeserialize<GalleryResponse>(downloadResponse);
+                    string Payload = Model.JSON.JsonSerializer<PayloadClassForgallery>(galleryImage);
+                    string uploadResponse = APIFuctions.makePostRequest(root.URl + root.APIGallery, Payload);
+                    GalleryResponse DeserializedData = Model.JSON.JsonDeserialize<GalleryResponse>(uploadResponse);
                     RunOnUiThread(() =>
                     {
                         Toast.MakeText(this, DeserializedData.Message, ToastLength.Long).Show();

@@ -55,7 +55,7 @@ namespace Fentevex.Activities
             SupportActionBar.SetHomeButtonEnabled(true);
 
 
-            _imageView = (ImageView)FindViewById<ImageView>(Resource.Id.imageView);
+            _imageView = FindViewById<ImageView>(Resource.Id.imageView);
             Button btnimage = FindViewById<Button>(Resource.Id.btnimage);
             Button btnupload = FindViewById<Button>(Resource.Id.btnupload);
             btnimage.Click += ButtonOnClick;
@@ -81,8 +81,8 @@ namespace Fentevex.Activities
                     if (MainActivity.MainPageVal?.Value != null)
                     {
                         // The logo path is relative and gets joined to root.URl.
-                        Bitmap Values = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.logo);
-                        RunOnUiThread(() => _imageView.SetImageBitmap(Values));
+                        Bitmap Logo = MasterFunction.GetImageBitmapFromUrl(root.URl + MainActivity.MainPageVal.Value.logo);
+                        RunOnUiThread(() => _imageView.SetImageBitmap(Logo));
                     }
 
                     RunOnUiThread(() => progress.Dismiss());
@@ -138,8 +138,8 @@ namespace Fentevex.Activities
                     Task.Run(() =>
                     {
                         string Payload = Model.JSON.JsonSerializer<UploadLogo>(Logowrap);
-                        string downloadResponse = APIFuctions.makePostRequest(root.URl + root.APILogo, Payload);
-                        LogoResponse DeserializedData = Model.JSON.JsonDeserialize<LogoResponse>(downloadResponse);
+                        string uploadResponse = APIFuctions.makePostRequest(root.URl + root.APILogo, Payload);
+                        LogoResponse DeserializedData = Model.JSON.JsonDeserialize<LogoResponse>(uploadResponse);
                         RunOnUiThread(() =>
                         {
                             Toast.MakeText(this, DeserializedData.Message, ToastLength.Long).Show();

@@ -132,11 +132,11 @@ namespace Fentevex.Activities
                         convertedBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, ms);
                         // Convert the Im. to byte[]
                         byte[] bmpInByte = ms.ToArray();
-                        var base64StringLogo = Base64.EncodeToString(bmpInByte, Base64Flags.Default);
+                        var base64Image = Base64.EncodeToString(bmpInByte, Base64Flags.Default);
 
                         // The last argument (1) is not used by UploadPrivateGalleryImages, which
                         // reloads the page once the server has answered.
-                        UploadPrivateGalleryImages(base64StringLogo, ImageFileName, 1);
+                        UploadPrivateGalleryImages(base64Image, ImageFileName, 1);
                     }, 2000);
                 }
             }
@@ -194,7 +194,7 @@ namespace Fentevex.Activities
         {
             try
             {
-                var slid = new PrivateGalleryUpload()
+                var upload = new PrivateGalleryUpload()
                 {
                     Base64String = Base64Image,
                     PrivategalleryImageName = FileName,
@@ -207,7 +207,7 @@ namespace Fentevex.Activities
                 // on the UI thread.
                 Task.Run(() =>
                 {
-                    var jsonobj = JSON.JsonSerializer(slid);
+                    var jsonobj = JSON.JsonSerializer(upload);
                     var response = APIFuctions.makePostRequest(root.URl + root.APIPrivateGalleryUpdate, jsonobj);
 
                     var obj = JSON.JsonDeserialize<GalleryResponse>(response);
