@@ -409,7 +409,6 @@ namespace Fentevex
         [Java.Interop.Export("openFileChooser")]
         public void openFileChooser(IValueCallback uploadMsg, Java.Lang.String acceptType, Java.Lang.String capture)
         {
-            IValueCallback mUploadMessage = uploadMsg;
             Intent i = new Intent(Intent.ActionGetContent);
             i.AddCategory(Intent.CategoryOpenable);
             i.SetType("image/*");

@@ -126,9 +126,7 @@ namespace Fentevex.Activities
                 webview.Settings.SetEnableSmoothTransition(true);
                 webview.Settings.SetAppCacheEnabled(true);
                 webview.Settings.SetAppCachePath(this.CacheDir.ToString());
-                // Because + binds tighter than ??, the ?? applies to the whole joined string,
-                // which is never null; a null id just adds nothing to the URL.
-                webview.LoadUrl(root.URl + "MobileApplication/MainLayout?MainLayoutid=" + CurrentProfile.StudioUniqueId ?? "" + "");
+                webview.LoadUrl(root.URl + "MobileApplication/MainLayout?MainLayoutid=" + CurrentProfile.StudioUniqueId);
 
                 webview.SetWebViewClient(new webviewClient(this));
             }
@@ -267,7 +265,7 @@ namespace Fentevex.Activities
                     webview.Settings.JavaScriptEnabled = true;
                     webview.SetWebChromeClient(wvcc);
 
-                    webview.LoadUrl(root.URl + "MobileApplication/MainLayout?MainLayoutid=" + CurrentProfile.StudioUniqueId ?? "" + "");
+                    webview.LoadUrl(root.URl + "MobileApplication/MainLayout?MainLayoutid=" + CurrentProfile.StudioUniqueId);
 
                     webview.SetWebViewClient(new webviewClient(this));
                 }), TaskContinuationOptions.OnlyOnRanToCompletion), 1000);

@@ -211,8 +211,8 @@ namespace Fentevex.Models
             try
             {
                 string URL = root.WholePageStudioEditor.Replace("IDD", MainActivity.CurrentProfile.StudioUniqueId);
-                var reponse = APIFuctions.GetRequest(root.URl + URL);
-                 getmainpageresp = Fentevex.Model.JSON.JsonDeserialize<GetMainPageDetailsResponse>(reponse);
+                var response = APIFuctions.GetRequest(root.URl + URL);
+                 getmainpageresp = Fentevex.Model.JSON.JsonDeserialize<GetMainPageDetailsResponse>(response);
             }
             catch(Exception e)
             {
