@@ -33,8 +33,8 @@ namespace Fentevex.Activities
             webview.Settings.SetRenderPriority(WebSettings.RenderPriority.High);
             // "IDD" in the template is replaced with the studio id; MainActivity.CurrentProfile
             // must be set before this screen opens.
-            var ProfileMenu = root.PPUrl.Replace("IDD", MainActivity.CurrentProfile.StudioUniqueId);
-            webview.LoadUrl(root.URl + ProfileMenu);
+            var PagePath = root.PPUrl.Replace("IDD", MainActivity.CurrentProfile.StudioUniqueId);
+            webview.LoadUrl(root.URl + PagePath);
             webview.SetWebViewClient(new webviewClient(this));
         }
         public override bool OnOptionsItemSelected(IMenuItem item)

@@ -57,19 +57,19 @@ namespace Fentevex.Activities
             Iv = (ImageView)FindViewById(Resource.Id.ivMobilePicture);
             this.btnChoose.Click += BtnChoose_Click;
             this.btnUpload.Click += BtnUpload_Click;
-            UploadGalleryUrl();
+            LoadPrivateGalleryPage();
         }
         /// <summary>
         /// Loads the gallery page for the current studio; it is called again after an upload so the
         /// page shows the new image.
         /// </summary>
-        public void UploadGalleryUrl()
+        public void LoadPrivateGalleryPage()
         {
             try
             {
                 // "IDD" is replaced with the studio id; a null MainActivity.CurrentProfile throws
                 // here and is swallowed by the catch.
-                var ProfileMenu = root.PrivateGalleryUrl.Replace("IDD", MainActivity.CurrentProfile.StudioUniqueId);
+                var PagePath = root.PrivateGalleryUrl.Replace("IDD", MainActivity.CurrentProfile.StudioUniqueId);
                 GalleryPhotoCountWebview = (WebView)this.FindViewById(Resource.Id.WVprivate);
                 GalleryPhotoCountWebview.Settings.DomStorageEnabled = true;
                 GalleryPhotoCountWebview.Settings.SetEnableSmoothTransition(true);
@@ -79,7 +79,7 @@ namespace Fentevex.Activities
                 GalleryPhotoCountWebview.Settings.LoadWithOverviewMode = true;
                 GalleryPhotoCountWebview.Settings.AllowFileAccess = true;
                 GalleryPhotoCountWebview.Settings.SetRenderPriority(WebSettings.RenderPriority.High);
-                GalleryPhotoCountWebview.LoadUrl(root.URl + ProfileMenu);
+                GalleryPhotoCountWebview.LoadUrl(root.URl + PagePath);
                 GalleryPhotoCountWebview.SetWebViewClient(new webviewClient(this));
             }
             catch(System.Exception e)
@@ -216,7 +216,7 @@ namespace Fentevex.Activities
                         Toast.MakeText(this, obj.Message, ToastLength.Long).Show();
 
                         this.progress.Dismiss();
-                        UploadGalleryUrl();
+                        LoadPrivateGalleryPage();
                     });
                 }).ContinueWith(t => this.RunOnUiThread(() =>
                 {

@@ -33,8 +33,8 @@ namespace Fentevex.Activities
             webview.Settings.SetRenderPriority(WebSettings.RenderPriority.High);
             // "IDD" in the template is replaced with the studio id; MainActivity.CurrentProfile
             // must be set before this screen opens, or it throws.
-            var ProfileMenu = root.ProjectListUrl.Replace("IDD", MainActivity.CurrentProfile.StudioUniqueId);
-            webview.LoadUrl(root.URl + ProfileMenu);
+            var PagePath = root.ProjectListUrl.Replace("IDD", MainActivity.CurrentProfile.StudioUniqueId);
+            webview.LoadUrl(root.URl + PagePath);
             // The app client is set after LoadUrl and handles the navigation that follows.
             webview.SetWebViewClient(new webviewClient(this));
         }
