@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Fentevex.Tests
 {
-    /// <summary>The home, sign-in and portal jobs (shared/JOBS.md 1-11).</summary>
+    /// <summary>The home, sign-in and portal jobs.</summary>
     public class HomeAndPortalTests : DeviceTest
     {
         [Fact]

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Fentevex.Tests
 {
-    /// <summary>The screens, uploads and helpers (shared/JOBS.md 12-20).</summary>
+    /// <summary>The screens, uploads and helpers.</summary>
     public class ScreenTests : DeviceTest
     {
         /// <summary>Signed in and on the main page grid, as #MainPage opens it from the home page.</summary>
