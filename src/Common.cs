@@ -191,9 +191,9 @@ namespace Fentevex
                 sharingIntent.SetAction(Intent.ActionSend);
                 // The encrypted id is URL-encoded so that characters reserved in a query string
                 // survive inside the shared link.
-                String ss = System.Net.WebUtility.UrlEncode(Encryption.Encrypt(MobileApplication.CurrentProfile.StudioUniqueId, true));
-                string s = root.URl + root.ShareLink.Replace("IDD", ss);
-                sharingIntent.PutExtra(Intent.ExtraText, s);
+                String encryptedId = System.Net.WebUtility.UrlEncode(Encryption.Encrypt(MobileApplication.CurrentProfile.StudioUniqueId, true));
+                string shareLink = root.URl + root.ShareLink.Replace("IDD", encryptedId);
+                sharingIntent.PutExtra(Intent.ExtraText, shareLink);
                 sharingIntent.SetType("text/plain");
                 mActivity.StartActivity(Intent.CreateChooser(sharingIntent, "Share via"));
             }
@@ -312,7 +312,7 @@ namespace Fentevex
         /// <summary>
         /// Reverse-geocodes the picked place to country, state and city, puts "-" in place of each
         /// empty or null part, and posts the result to UpdateLocation. A null place, or a geocoder
-        /// that returns no address, throws at collect[0].
+        /// that returns no address, throws at addresses[0].
         /// </summary>
         private void GetPlaceFromPicker(Intent data)
         {
@@ -320,10 +320,10 @@ namespace Fentevex
             lat = Convert.ToDouble(place?.LatLng.Latitude);
             lon = Convert.ToDouble(place?.LatLng.Longitude);
             Geocoder geo = new Geocoder(mActivity);
-            IList<Android.Locations.Address> collect = geo.GetFromLocation(place.LatLng.Latitude, place.LatLng.Longitude, 1);
-            string CountryName = collect[0].CountryName;
-            string State = collect[0].AdminArea;
-            string City = collect[0].Locality;
+            IList<Android.Locations.Address> addresses = geo.GetFromLocation(place.LatLng.Latitude, place.LatLng.Longitude, 1);
+            string CountryName = addresses[0].CountryName;
+            string State = addresses[0].AdminArea;
+            string City = addresses[0].Locality;
             string Area = place?.AddressFormatted.ToString();
             if (CountryName == "" || CountryName == null)
             {

@@ -73,13 +73,13 @@ namespace Fentevex.Activities
             lat = Convert.ToDouble(place?.LatLng.Latitude);
             lon = Convert.ToDouble(place?.LatLng.Longitude);
 
-            Geocoder gcd = new Geocoder(this);
+            Geocoder geocoder = new Geocoder(this);
             // Reverse geocoding asks for a single result. With none, the three parts stay null and
             // are sent as "-" below.
-            IList<Android.Locations.Address> ad = gcd.GetFromLocation(place.LatLng.Latitude, place.LatLng.Longitude, 1);
-            string Country = ad.FirstOrDefault()?.CountryName;
-            string State = ad.FirstOrDefault()?.AdminArea;
-            string City = ad.FirstOrDefault()?.Locality;
+            IList<Android.Locations.Address> addresses = geocoder.GetFromLocation(place.LatLng.Latitude, place.LatLng.Longitude, 1);
+            string Country = addresses.FirstOrDefault()?.CountryName;
+            string State = addresses.FirstOrDefault()?.AdminArea;
+            string City = addresses.FirstOrDefault()?.Locality;
 
 
             string FormattedAddress = place?.AddressFormatted?.ToString();

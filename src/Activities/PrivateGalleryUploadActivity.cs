@@ -130,7 +130,7 @@ namespace Fentevex.Activities
                         // Quality 100 gives the largest JPEG, so the base64 body grows with image
                         // size.
                         convertedBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, ms);
-                        // Convert the Im. to byte[]
+                        // Convert the image to byte[]
                         byte[] bmpInByte = ms.ToArray();
                         var base64Image = Base64.EncodeToString(bmpInByte, Base64Flags.Default);
 
